@@ -140,24 +140,25 @@ public class Scene
             Creature("Deer", "Enemy", enemies.transform, new Vector3(0, 0, -30), Enemy.Types.Coward, 60, 0, 8, 8),
             Creature("Bear", "Enemy", enemies.transform, new Vector3(0, 0, 300), Enemy.Types.Brave, 300, 30, 5, 8) };
 
-        // Prefabs, built inactive
-        HealthSlider bar = Add<HealthSlider>("HealthBar", null, false);
+        // Prefabs: assets outside the scene, so they sit under an inactive holder
+        Transform prefabs = Make("Prefabs", null, false).transform;
+        HealthSlider bar = Add<HealthSlider>("HealthBar", prefabs);
         bar.slider = Add<Image>("Fill", bar.transform);
         bar.nameText = Add<Text>("Name", bar.transform);
-        GameObject hitEffect = Make("HitEffect", null, false, typeof(AudioSource), typeof(ParticleSystem));
+        GameObject hitEffect = Make("HitEffect", prefabs, true, typeof(AudioSource), typeof(ParticleSystem));
         hitEffect.AddComponent<DisableTimer>().time = .5f;
         hitEffect.AddComponent<RandomSound>().sounds = Clips("hit1", "hit2");
-        Text damageNumber = Add<Text>("DamageNumber", null, false);
+        Text damageNumber = Add<Text>("DamageNumber", prefabs);
         damageNumber.gameObject.AddComponent<CombatText>();
         damageNumber.gameObject.AddComponent<DisableTimer>().time = 1;
-        GameObject coin = Make("Coin", null, false);
+        GameObject coin = Make("Coin", prefabs);
         coin.tag = "Collect";
         coin.AddComponent<SphereCollider>().isTrigger = true;
         Collectable gold = coin.AddComponent<Collectable>();
         coin.AddComponent<CoinRotater>();
-        ParticleSystem collectEffect = Make("CollectEffect", null, false).AddComponent<ParticleSystem>();
-        ParticleSystem levelUpEffect = Make("LevelUpEffect", null, false).AddComponent<ParticleSystem>();
-        SpriteRenderer mapIcon = Make("MapIcon", null, false).AddComponent<SpriteRenderer>();
+        ParticleSystem collectEffect = Make("CollectEffect", prefabs).AddComponent<ParticleSystem>();
+        ParticleSystem levelUpEffect = Make("LevelUpEffect", prefabs).AddComponent<ParticleSystem>();
+        SpriteRenderer mapIcon = Make("MapIcon", prefabs).AddComponent<SpriteRenderer>();
 
         // Canvas
         s.canvas = Make("Canvas", null, true, typeof(RectTransform));

@@ -9,8 +9,10 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
+        float level = 1;
         public AudioClip clip;
-        public float volume = 1, pitch = 1;
+        public float pitch = 1;
+        public float volume { get => level; set => level = Math.Clamp(value, 0, 1); }
         public bool isPlaying { get; private set; }
         public AudioClip lastOneShot { get; private set; }
         public void Play() => isPlaying = true;
