@@ -140,25 +140,26 @@ public class Scene
             Creature("Deer", "Enemy", enemies.transform, new Vector3(0, 0, -30), Enemy.Types.Coward, 60, 0, 8, 8),
             Creature("Bear", "Enemy", enemies.transform, new Vector3(0, 0, 300), Enemy.Types.Brave, 300, 30, 5, 8) };
 
-        // Prefabs: assets outside the scene, so they sit under an inactive holder
+        // Prefabs: assets outside the scene, under an inactive holder. Pooled ones are inactive
+        // themselves, as their pools expect; the particle effects are active, so their copies play.
         Transform prefabs = Make("Prefabs", null, false).transform;
-        HealthSlider bar = Add<HealthSlider>("HealthBar", prefabs);
+        HealthSlider bar = Add<HealthSlider>("HealthBar", prefabs, false);
         bar.slider = Add<Image>("Fill", bar.transform);
         bar.nameText = Add<Text>("Name", bar.transform);
-        GameObject hitEffect = Make("HitEffect", prefabs, true, typeof(AudioSource), typeof(ParticleSystem));
+        GameObject hitEffect = Make("HitEffect", prefabs, false, typeof(AudioSource), typeof(ParticleSystem));
         hitEffect.AddComponent<DisableTimer>().time = .5f;
         hitEffect.AddComponent<RandomSound>().sounds = Clips("hit1", "hit2");
-        Text damageNumber = Add<Text>("DamageNumber", prefabs);
+        Text damageNumber = Add<Text>("DamageNumber", prefabs, false);
         damageNumber.gameObject.AddComponent<CombatText>();
         damageNumber.gameObject.AddComponent<DisableTimer>().time = 1;
-        GameObject coin = Make("Coin", prefabs);
+        GameObject coin = Make("Coin", prefabs, false);
         coin.tag = "Collect";
         coin.AddComponent<SphereCollider>().isTrigger = true;
         Collectable gold = coin.AddComponent<Collectable>();
         coin.AddComponent<CoinRotater>();
         ParticleSystem collectEffect = Make("CollectEffect", prefabs).AddComponent<ParticleSystem>();
         ParticleSystem levelUpEffect = Make("LevelUpEffect", prefabs).AddComponent<ParticleSystem>();
-        SpriteRenderer mapIcon = Make("MapIcon", prefabs).AddComponent<SpriteRenderer>();
+        SpriteRenderer mapIcon = Make("MapIcon", prefabs, false).AddComponent<SpriteRenderer>();
 
         // Canvas
         s.canvas = Make("Canvas", null, true, typeof(RectTransform));

@@ -190,6 +190,7 @@ public class WorldTests
         for (int i = 0; i < 500 && wolf.mood != Enemy.Mood.Dead; i++) Wait(.02f);
         SimpleInput.SetButton("Attack", false);
         GameObject coin = GameObject.FindGameObjectWithTag("Collect");
+        Assert.True(Vector3.Distance(coin.transform.position, wolf.transform.position) < 2.1f);
         Vector3 to = (coin.transform.position - s.hero.transform.position).normalized;
         SimpleInput.SetAxis("Horizontal", to.x);
         SimpleInput.SetAxis("Vertical", to.z);
