@@ -50,15 +50,22 @@ public static class Program
         Engine.Send((Behaviour)found.Value.c, methodName, value);
     }
 
-    /// Prints the screen: the active texts, the visible health bars, and where everyone is.
+    /// Prints the screen: the active UI, the health bars, the music, and where everyone is.
     public static void Show(Scene scene)
     {
-        foreach (Text t in scene.canvas.GetComponentsInChildren<Text>().Where(t => t.transform.parent.GetComponent<HealthSlider>() == null))
-            Console.WriteLine($"  {t.name}: {t.text}");
-        foreach (HealthSlider bar in scene.canvas.GetComponentsInChildren<HealthSlider>())
-            Console.WriteLine($"  health bar {bar.nameText.text}: {bar.slider.fillAmount:P0}");
-        foreach (GameObject panel in new[] { scene.shop, scene.privacyPanel, scene.deathScreen, scene.freeGoldButton }.Where(p => p.activeInHierarchy))
-            Console.WriteLine($"  [{panel.name} shown at {((RectTransform)panel.transform).anchoredPosition}]");
+        foreach (Transform t in scene.canvas.GetComponentsInChildren<Transform>().Skip(1))
+        {
+            GameObject g = t.gameObject;
+            if (g.GetComponent<HealthSlider>() is HealthSlider bar) Console.WriteLine($"  health bar {bar.nameText.text}: {bar.slider.fillAmount:P0}");
+            else if (t.parent.GetComponent<HealthSlider>() != null) continue;
+            else if (g.GetComponent<Text>() is Text text) Console.WriteLine($"  {g.name}: {text.text}");
+            else if (g.GetComponent<InputField>() is InputField field) Console.WriteLine($"  {g.name}: [{field.text}]");
+            else if (g.GetComponent<Toggle>() is Toggle toggle) Console.WriteLine($"  {g.name}: {(toggle.isOn ? "on" : "off")}");
+            else if (g.GetComponent<Slider>() is Slider slider) Console.WriteLine($"  {g.name}: {slider.value}");
+            else Console.WriteLine($"  [{g.name} at {((RectTransform)t).anchoredPosition}]");
+        }
+        AudioSource fight = scene.hero.sliderEnabler.GetComponent<AudioSource>();
+        if (fight.isPlaying) Console.WriteLine($"  fight music {fight.clip.name} at volume {fight.volume:F2}");
         Console.WriteLine($"  Hero at {scene.hero.transform.position}, camera at {scene.camera.transform.position}");
         foreach (Enemy e in scene.companions.Concat(scene.creatures))
             Console.WriteLine($"  {e.name}: {e.mood}{(e.gameObject.activeInHierarchy ? "" : " (asleep)")} at {e.transform.position}");
