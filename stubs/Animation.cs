@@ -19,7 +19,6 @@ namespace UnityEngine
     {
         internal AnimatorState state;
         public bool IsTag(string tag) => state != null && state.tag == tag;
-        public bool IsName(string name) => state != null && state.name == name;
     }
 
     public class StateMachineBehaviour : Object
@@ -34,15 +33,11 @@ namespace UnityEngine
         AnimatorState current;
         float stateTime;
 
-        public string currentState => current?.name;
-        public void SetFloat(string name, float value) => parameters[name] = value;
         public void SetFloat(string name, float value, float dampTime, float deltaTime) => parameters[name] = value;
         public void SetBool(string name, bool value) => parameters[name] = value ? 1 : 0;
         public void SetInteger(string name, int value) => parameters[name] = value;
         public void SetTrigger(string name) => parameters[name] = 1;
-        public float GetFloat(string name) => parameters.GetValueOrDefault(name);
         public int GetInteger(string name) => (int)parameters.GetValueOrDefault(name);
-        public bool GetBool(string name) => parameters.GetValueOrDefault(name) != 0;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { state = current };
         public void Play(string state, int layer, float normalizedTime) => Enter(state);

@@ -54,8 +54,8 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public int timesPlayed { get; private set; }
-        public void Play() => timesPlayed++;
+        public bool isPlaying { get; private set; }
+        public void Play() => isPlaying = true;
     }
 
     public static class QualitySettings

@@ -41,6 +41,7 @@ public class JobTests
         Assert.True(s.creatures[0].gameObject.activeInHierarchy && GameObject.Find("GameMenu") != null);
         Assert.Equal("ambience", GameObject.Find("Music").GetComponent<AudioSource>().clip.name);
         Assert.True(s.startManager == null);
+        Assert.Equal(Time.time, GameObject.Find("Water").GetComponent<Renderer>().material.mainTextureOffset.y, 1);
     }
 
     [Fact]
@@ -101,8 +102,10 @@ public class FightTests
         Assert.InRange(Health(front), 76, 84);
         Assert.Equal(100, Health(behind));
         Assert.True(shaken);
-        Assert.Equal((100 - Health(front)).ToString(), GameObject.Find("DamageNumber").GetComponent<Text>().text);
-        Assert.NotNull(GameObject.Find("HitEffect"));
+        Transform number = GameObject.Find("DamageNumber").transform;
+        Assert.Equal((100 - Health(front)).ToString(), number.GetComponent<Text>().text);
+        Assert.Equal(Vector3.Distance(number.position, s.camera.transform.position) * .2f, number.localScale.x, 1);
+        Assert.StartsWith("hit", GameObject.Find("HitEffect").GetComponent<AudioSource>().lastOneShot.name);
     }
 
     [Fact]
@@ -114,6 +117,7 @@ public class FightTests
         Assert.True(s.hero.damageEffect.activeSelf);
         Wait(2.5f);
         Assert.Equal("150 / 200", HeroHealth);
+        Assert.False(s.hero.damageEffect.activeSelf);
         Wait(1.5f);
         Assert.Equal("152 / 200", HeroHealth);
 
@@ -191,6 +195,9 @@ public class WorldTests
         SimpleInput.SetButton("Attack", false);
         GameObject coin = GameObject.FindGameObjectWithTag("Collect");
         Assert.True(Vector3.Distance(coin.transform.position, wolf.transform.position) < 2.1f);
+        Quaternion dropped = coin.transform.rotation;
+        Wait(.2f);
+        Assert.True(Quaternion.Angle(dropped, coin.transform.rotation) > 30 && coin.transform.position.y > 1.5f);
         Vector3 to = (coin.transform.position - s.hero.transform.position).normalized;
         SimpleInput.SetAxis("Horizontal", to.x);
         SimpleInput.SetAxis("Vertical", to.z);
