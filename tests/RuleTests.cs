@@ -86,7 +86,7 @@ public class RuleTests
         KillCompanions();
         wolf.GetDamage(90, Enemy.Types.Companion, scene.hero.transform);
         Assert.Equal("Flee", State(wolf));
-        for (int i = 0; i < 2000 && State(wolf) == "Flee" || State(wolf) == "Walk" || State(wolf) == "Idle"; i++) Wait(.02f);
+        for (int i = 0; i < 2000 && State(wolf) != "Chase"; i++) Wait(.02f);
         Assert.Equal("Chase", State(wolf));
         Assert.True(Health(wolf) > 15);
     }
