@@ -88,12 +88,13 @@ public class GroundDetection : MonoBehaviour {
 
         if (isGrounded)
         {
+            // Off a ledge the surface is the ground itself; DetectLedge replaces it on a ledge.
+            surfaceNormal = groundNormal;
             // If normal is 1 it means there is no slope, so there's no problem with detecting ledge
             // And we don't need to if there's a ledge because we're just going to walk
             if (groundNormal.y > .9999f)
             {
-                // This early return leaves standingOnLedge and surfaceNormal from the previous
-                // call.
+                standingOnLedge = false;
                 return true;
             }
 

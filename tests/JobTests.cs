@@ -72,6 +72,18 @@ public class JobTests
         SimpleInput.SetButton("Jump", true);
         Wait(3);
         Assert.Equal(0, hero.position.y, 2);
+
+        // At a rock's edge he stands on a ledge; a step back onto its flat top ends it.
+        BoxCollider rock = new GameObject("Rock").AddComponent<BoxCollider>();
+        rock.gameObject.layer = LayerMask.NameToLayer("Rocks");
+        (rock.center, rock.size) = (new Vector3(0, .25f, 30), new Vector3(2, .5f, 2));
+        GroundDetection feet = s.hero.GetComponent<GroundDetection>();
+        hero.position = new Vector3(1.2f, .5f, 30);
+        Wait(.02f);
+        Assert.True(feet.standingOnLedge);
+        hero.position = new Vector3(0, .5f, 30);
+        Wait(.02f);
+        Assert.True(feet.isGrounded && !feet.standingOnLedge && feet.surfaceNormal == Vector3.up);
     }
 
     static float JumpHeight(float hold)
