@@ -59,12 +59,12 @@ public class AdsManager : MonoBehaviour
             yield return new WaitForSeconds(300);
             if (PlayerPrefs.GetInt("PlayerLevel") > 1)
             {
-                ShowInsterstitial();
+                ShowInterstitial();
             }
         }
     }
 
-    private void ShowInsterstitial()
+    private void ShowInterstitial()
     {
         if (Advertisement.IsReady())
         {
@@ -79,7 +79,7 @@ public class AdsManager : MonoBehaviour
         {
             // The periodic timer stops after the death ad; only a rewarded ad restarts it.
             StopCoroutine("Show");
-            ShowInsterstitial();
+            ShowInterstitial();
         }
     }
 }

@@ -186,7 +186,7 @@ public class BaseCharacterController : MonoBehaviour {
         // factor runs from 0 to 1 as forward speed goes from 0 to moveSpeed. Camera distance
         // scales from 1 to about 1.33.
         float factor = Mathf.InverseLerp(0, moveSpeed, movement.forwardSpeed);
-        cam.distanceMultipler = factor / 3 + 1;
+        cam.distanceMultiplier = factor / 3 + 1;
         animator.SetFloat("Forward", factor, 0.1f, Time.deltaTime); // "Forward" is binded to the BlendTree
         animator.SetBool("OnGround", movement.isGrounded);
     }

@@ -3,7 +3,7 @@ using UnityEngine;
 public class CoinRotater : MonoBehaviour
 {
     private Vector3 rotationSpeed = new Vector3(0f, 0f, 200f);
-    private Vector3 firstPoss;
+    private Vector3 firstPos;
     private Vector3 secondPos;
     private Vector3 offset = new Vector3(0f, 0.5f, 0f);
     private float moveSpeed = 0.6f;
@@ -13,7 +13,7 @@ public class CoinRotater : MonoBehaviour
     /// </summary>
     void OnEnable()
     {
-        firstPoss = transform.position;
+        firstPos = transform.position;
         secondPos = transform.position + offset;
     }
 
@@ -22,6 +22,6 @@ public class CoinRotater : MonoBehaviour
         transform.Rotate(rotationSpeed * Time.deltaTime);
         // PingPong over Time.time keeps all coins on the same bob phase.
         float t = Mathf.PingPong(Time.time * moveSpeed, 1);
-        transform.position = Vector3.Lerp(firstPoss, secondPos, t);
+        transform.position = Vector3.Lerp(firstPos, secondPos, t);
     }
 }

@@ -11,20 +11,20 @@ public class QuestManager : MonoBehaviour
     int activeQuest;
     int activeProgress;
     int currentQuest;
-    int currentQuestMultipler;
+    int currentQuestMultiplier;
     public Image questImage;
     public Text questName;
     public Text questProgress;
     public Text questGold;
     public Text questNameFrame;
     public Text questCounterFrame;
-    int prizeGoldMultipler = 100;
+    int prizeGoldMultiplier = 100;
     int prizeGold;
     int countPerQuest = 2;
     AudioSource sounder;
     public AudioClip questSound;
     PlayerManager playerManager;
-    int questCoount;
+    int questCount;
     public Animator animQuest;
     MapIconCreator mapIconCreator;
     public Text notifText;
@@ -52,7 +52,7 @@ public class QuestManager : MonoBehaviour
     {
        // With 3 quests, activeQuest 4 gives index 1 and multiplier 2, so 4 kills are needed.
        currentQuest = activeQuest % quests.Length;
-       currentQuestMultipler = (activeQuest / quests.Length) + 1;
+       currentQuestMultiplier = (activeQuest / quests.Length) + 1;
     }
     public void KilledEnemy(string s)
     {
@@ -61,7 +61,7 @@ public class QuestManager : MonoBehaviour
         {
             animQuest.Play("Scale",0,0);
           activeProgress++;
-          if(activeProgress == (countPerQuest * currentQuestMultipler))
+          if(activeProgress == (countPerQuest * currentQuestMultiplier))
           {
               // The prize shown and paid is the finished quest's. SetQuestDetails below rolls a
               // new one.
@@ -79,8 +79,8 @@ public class QuestManager : MonoBehaviour
           else
           {
               // Keep these two texts in the same format as in SetQuestDetails.
-              questProgress.text = "( "+activeProgress +" / "+questCoount+" )";
-              questCounterFrame.text = "(" +activeProgress + "/"+questCoount+")";
+              questProgress.text = "( "+activeProgress +" / "+questCount+" )";
+              questCounterFrame.text = "(" +activeProgress + "/"+questCount+")";
           }
           sounder.PlayOneShot(questSound);
         }
@@ -92,11 +92,11 @@ public class QuestManager : MonoBehaviour
         questName.text = q.progressName;
         questNameFrame.text = "HUNT " + q.progressName;
         // Quest 0 pays 70–130 gold, and quest 4 pays 350–650. The cast truncates.
-        prizeGold = RandomizeNumber((activeQuest+1)*prizeGoldMultipler);
-        questCoount =( countPerQuest * currentQuestMultipler);
+        prizeGold = RandomizeNumber((activeQuest+1)*prizeGoldMultiplier);
+        questCount =( countPerQuest * currentQuestMultiplier);
         questImage.sprite = q.image;
-        questProgress.text = "( "+activeProgress +" / "+questCoount+" )";
-        questCounterFrame.text = "(" +activeProgress + "/"+questCoount+")";
+        questProgress.text = "( "+activeProgress +" / "+questCount+" )";
+        questCounterFrame.text = "(" +activeProgress + "/"+questCount+")";
         questGold.text = prizeGold.ToString();
     }
     int RandomizeNumber(int value)

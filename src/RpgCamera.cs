@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class RpgCamera : MonoBehaviour {
     [HideInInspector]
-    public float distanceMultipler = 1;
+    public float distanceMultiplier = 1;
     Transform target;
     float zoom;
 
@@ -16,6 +16,6 @@ public class RpgCamera : MonoBehaviour {
     }
 
     void LateUpdate() {
-        transform.position = target.position - transform.forward * (zoom * distanceMultipler);
+        transform.position = target.position - transform.forward * (zoom * distanceMultiplier);
     }
 }
