@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class CombatText : MonoBehaviour
 {
-    private Vector3 s = new Vector3(0.2f, 0.2f, 0.2f);
+    private Vector3 scale = new Vector3(0.2f, 0.2f, 0.2f);
     private Transform cam;
 
     void Start()
@@ -20,6 +20,6 @@ public class CombatText : MonoBehaviour
         float distance = Vector3.Distance(cam.position, transform.position);
         // Scaling by distance keeps on-screen size roughly constant, e.g. 10 units away gives
         // scale 2.
-        transform.localScale = distance * s;
+        transform.localScale = distance * scale;
     }
 }

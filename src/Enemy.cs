@@ -153,11 +153,11 @@ public class Enemy : MonoBehaviour
                 // Aims at a point 15 units behind the camera and casts straight down from 50 above
                 // to 50 below it to find the ground there.
                 Vector3 lookAt = cam.position - cam.forward * 15;
-                Vector3 down = lookAt + new Vector3(0, 50f, 0);
-                Vector3 forward = lookAt - new Vector3(0, 50f, 0);
+                Vector3 above = lookAt + new Vector3(0, 50f, 0);
+                Vector3 below = lookAt - new Vector3(0, 50f, 0);
 
                 RaycastHit hit;
-                if (Physics.Linecast(down, forward, out hit, ground))
+                if (Physics.Linecast(above, below, out hit, ground))
                 {
                     NavMeshHit nav;
                     // Snaps the ground hit to the nearest navmesh point within 50 units; if none

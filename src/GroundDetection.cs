@@ -120,20 +120,20 @@ public class GroundDetection : MonoBehaviour {
         // A 1 cm horizontal step from the hit point toward the player.
         Vector3 pointToGround = Vector3.ProjectOnPlane((playerPosition - _hitInfo.point).normalized * .01f, playerUp);
         // Reusing previous ray which hit the ground, now I project it from a bit above the ground that was just hit and get the normal
-        Physics.Raycast(_hitInfo.point + pointToGround + playerUp * .01f, playerDown, out RaycastHit _pointNormal, Mathf.Infinity, groundMask, QueryTriggerInteraction.Ignore);
+        Physics.Raycast(_hitInfo.point + pointToGround + playerUp * .01f, playerDown, out RaycastHit pointHit, Mathf.Infinity, groundMask, QueryTriggerInteraction.Ignore);
 
         // Ground within about 4 cm below the hit level means the surface continues under the
         // player, so it is not a ledge. A missed ray also returns here, since its distance is 0.
-        if (_pointNormal.distance < .05f)
+        if (pointHit.distance < .05f)
             return false;
 
         // pointToGround is 1 cm long, so the sample below lands 5 cm away from the hit point, with
         // the direction tilted by 80°.
         Vector3 pointForward = Quaternion.AngleAxis(-80, Vector3.Cross(pointToGround, playerUp)) * -pointToGround;
 
-        Physics.Raycast(_hitInfo.point + pointForward * 5f, playerDown, out RaycastHit _surfaceNormal, Mathf.Infinity, groundMask, QueryTriggerInteraction.Ignore);
+        Physics.Raycast(_hitInfo.point + pointForward * 5f, playerDown, out RaycastHit surfaceHit, Mathf.Infinity, groundMask, QueryTriggerInteraction.Ignore);
 
-        surfaceNormal = _surfaceNormal.normal;
+        surfaceNormal = surfaceHit.normal;
 
         return true;
     }

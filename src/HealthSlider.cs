@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// </summary>
 public class HealthSlider : MonoBehaviour
 {
-    private Vector3 s = new Vector3(0.2f, 0.2f, 0.2f);
+    private Vector3 scale = new Vector3(0.2f, 0.2f, 0.2f);
     private Transform target;
     private Vector3 offset;
 
@@ -26,7 +26,7 @@ public class HealthSlider : MonoBehaviour
         transform.position = target.position + offset;
         transform.LookAt(transform.position + cam.rotation * Vector3.forward, cam.transform.rotation * Vector3.up);
         float distance = Vector3.Distance(cam.position, transform.position);
-        transform.localScale = distance * s;
+        transform.localScale = distance * scale;
     }
 
     public void SetFirstValue(Transform t, float f, string s)
