@@ -513,7 +513,7 @@ public class Enemy : MonoBehaviour
 
         // Ignores itself and any object with the same name, which also skips creatures of its own
         // kind.
-        if (obje != transform && obje.transform.name != transform.name)
+        if (obje != transform && obje.name != transform.name)
         {
             if (obje.CompareTag("Player") || obje.CompareTag("Companion"))
             {

@@ -24,7 +24,7 @@ public class HealthSlider : MonoBehaviour
     {
         // Follows the target each frame, so the bar need not be parented to it.
         transform.position = target.position + offset;
-        transform.LookAt(transform.position + cam.rotation * Vector3.forward, cam.transform.rotation * Vector3.up);
+        transform.LookAt(transform.position + cam.rotation * Vector3.forward, cam.rotation * Vector3.up);
         float distance = Vector3.Distance(cam.position, transform.position);
         transform.localScale = distance * scale;
     }

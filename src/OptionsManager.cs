@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using UnityEngine.UI;
-using UnityEngine.Advertisements;
 /// <summary>
 /// Loads saved settings into the options UI on start and saves each change back to PlayerPrefs as
 /// soon as it is made.

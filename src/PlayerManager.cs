@@ -114,8 +114,7 @@ public class PlayerManager : MonoBehaviour
     public void UpgradePlayerLevel()
     {
         // Gold is taken before the level rises. If the buy fails, only the refusal sound plays.
-        bool b = RemoveGold(GetUpgradeValue(level));
-        if(b)
+        if(RemoveGold(GetUpgradeValue(level)))
         {
             level++;
             PlayerPrefs.SetInt("PlayerLevel",level);
@@ -169,8 +168,7 @@ public class PlayerManager : MonoBehaviour
     }
      public void UpgradeCompLevel(int i)
     {
-        bool b = RemoveGold(GetUpgradeValue(compLevels[i]));
-        if(b)
+        if(RemoveGold(GetUpgradeValue(compLevels[i])))
         {
             compLevels[i]++;
             PlayerPrefs.SetInt("CompLevel"+i, compLevels[i]);

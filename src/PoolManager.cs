@@ -42,8 +42,7 @@ public class PoolManager : MonoBehaviour
     {
         GameObject effect = GetPooledHitEffect();
         // Effect lands within ±0.3 sideways and at 70–90% of height: height 2 gives 1.4–1.8 up.
-        Vector3 newPos = pos +  new Vector3(Random.Range(-.3f,.3f),height * Random.Range(.7f,.9f),Random.Range(-.3f,.3f));
-        effect.transform.position = newPos;
+        effect.transform.position = pos +  new Vector3(Random.Range(-.3f,.3f),height * Random.Range(.7f,.9f),Random.Range(-.3f,.3f));
         effect.SetActive(true);
         if(sendDamage)
         {
@@ -77,7 +76,7 @@ public class PoolManager : MonoBehaviour
     {
          for (int i = 0; i < combatTextPool.Count; i++)
          {
-             if(!combatTextPool[i].gameObject.activeInHierarchy)
+             if(!combatTextPool[i].activeInHierarchy)
              {
                  
                  return combatTextPool[i];

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Advertisements;
 /// <summary>
 /// The quest list loops. Each full pass raises the kills needed, and the prize grows with the total
 /// quest count.
