@@ -170,7 +170,7 @@ public class DeathManager : MonoBehaviour
         return g;
     }
     
-    // Called from Collectable
+    // Called from BaseCharacterController when the hero picks up a Collectable
     public void PlayCollectEffect(Vector3 pos, float f)
     {
         collectEffect.transform.position = pos;

@@ -503,7 +503,7 @@ public class Enemy : MonoBehaviour
         gameObject.SetActive(false);
     }
 
-    // Called from DetectionTrigger
+    // Called from EnemyDetector
     public void TargetEnter(Transform obje)
     {
         if (playerDead)
@@ -571,7 +571,7 @@ public class Enemy : MonoBehaviour
         }
     }
     
-    // Called from DetectionTrigger
+    // Called from EnemyDetector
     public void TargetExit(Transform obje)
     {
         if (playerDead)
@@ -628,7 +628,7 @@ public class Enemy : MonoBehaviour
         attacking = false;
     }
 
-    // Called from Attacker
+    // Called from Damager and MeleeAttack
     public bool GetDamage(float amount, Types attackerType, Transform attacker)
     {
         bool died = false;
@@ -801,7 +801,7 @@ public class Enemy : MonoBehaviour
         attackToReposition = Random.Range(3, 7);
     }
 
-    // Called from DeathManager
+    // Called from SliderEnabler
     public void EnableSlider()
     {
         // Not for companion
@@ -814,7 +814,7 @@ public class Enemy : MonoBehaviour
         }
     }
 
-    // Called from DeathManager
+    // Called from SliderEnabler
     public void DisableSlider()
     {
         // Not for companion
@@ -847,7 +847,7 @@ public class Enemy : MonoBehaviour
         healthSlider.gameObject.SetActive(true);
     }
 
-    // Called from PlayerData
+    // Called from PlayerManager
     public void SetCompanionHealth(float f, bool first)
     {
         maxHealth = f;
@@ -868,7 +868,7 @@ public class Enemy : MonoBehaviour
         }
     }
 
-    // Called from PlayerData
+    // Called from PlayerManager
     public void SetCompanionDamage(float f)
     {
         damage = f;
