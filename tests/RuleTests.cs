@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// The rules and branches the jobs rest on.
+/// The rules and branches the gameplay rests on.
 public class RuleTests
 {
     static string State(Enemy e) => typeof(Enemy).GetField("state", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(e).ToString();

@@ -6,8 +6,8 @@ using UnityEngine.UI;
 using Xunit;
 using static Play;
 
-/// One test a job, each through the example's scene.
-public class JobTests
+/// One test for each thing the game does, each through the example's scene.
+public class GameplayTests
 {
     [Fact]
     public void FirstLaunchWritesDefaultsAndAsksForPrivacy()
